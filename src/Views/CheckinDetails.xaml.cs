@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using Telrenex.Configuration;
 using Telrenex.Helper.ApplicationConstants;
-using Telrenex.Models.EventAttendeeList;
+using static Telrenex.Models.EventAttendeeList;
 using Telrenex.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -2,7 +2,6 @@ using Telrenex.Configuration;
 using Telrenex.Helper.ApplicationConstants;
 using Telrenex.Interfaces;
 using Telrenex.Models;
-using Telrenex.MultiLanguage;
 using Telrenex.Services;
 using System;
 using System.Collections.Generic;
@@ -211,7 +210,7 @@ namespace Telrenex.Views
         }
 
         #region Click Events
-        async Task Past_Tapped(object sender, EventArgs e)
+        async void Past_Tapped(object sender, EventArgs e)
         {
             if (isClicked)
             {
@@ -288,7 +287,7 @@ namespace Telrenex.Views
             isClicked = false;
         }
         
-        private async Task lstUpComning_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        private async void lstUpComning_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             if (isClicked)
             {

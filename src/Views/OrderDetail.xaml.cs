@@ -3,7 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Telrenex.CustomControls;
-using ZXing.Mobile;
 using ZXing.Common;
 using Telrenex.Helper.ApplicationConstants;
 

@@ -11,6 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing;
 using ZXing.Net.Mobile.Forms;
+using ApplicationConstants = Telrenex.Helper.ApplicationConstants;
 namespace Telrenex.Views.Event
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Telrenex.CustomControls
+{
+    public class CustomEntry : Entry
+    {
+    }
+}
