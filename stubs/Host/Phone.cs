@@ -290,7 +290,7 @@ public class Phone : SynchronizationContext, IPlatformServices, IToast
                 output.Add($"[{Number(toggle)}] switch {(toggle.IsToggled ? "on" : "off")}");
                 return;
             case Picker picker:
-                var items = picker.ItemsSource?.Cast<object>().Select(i => picker.ItemDisplayBinding == null ? i?.ToString() : Display(picker, i)).ToList() ?? picker.Items.ToList();
+                var items = picker.Items.ToList();
                 output.Add($"[{Number(picker)}] picker{(picker.IsEnabled ? "" : " (disabled)")}: {(picker.SelectedIndex >= 0 && picker.SelectedIndex < items.Count ? items[picker.SelectedIndex] : picker.Title)} | items: {string.Join(", ", items.Select((item, i) => $"{i}={item}"))}");
                 return;
             case Image image:
@@ -311,16 +311,10 @@ public class Phone : SynchronizationContext, IPlatformServices, IToast
             Walk(child, output);
     }
 
-    static string Display(Picker picker, object item)
-    {
-        var probe = new Label { BindingContext = item };
-        probe.SetBinding(Label.TextProperty, picker.ItemDisplayBinding);
-        return probe.Text;
-    }
-
     void DescribeList(ListView list, List<string> output)
     {
         output.Add($"[{Number(list)}] list{(list.IsPullToRefreshEnabled ? " (pull to refresh)" : "")}:");
+        if (list.Header is View header) Walk(header, output);
         var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
         for (var i = 0; i < cells.Count; i++)
         {
@@ -332,6 +326,7 @@ public class Phone : SynchronizationContext, IPlatformServices, IToast
             }
             output.Add($"  row {i}: {string.Join(" | ", row)}");
         }
+        if (list.Footer is View footer) Walk(footer, output);
     }
 
     // ---- a user's input ----
