@@ -4,6 +4,8 @@
 // text with numbered elements, takes a user's taps and typing, and shows alerts and toasts.
 using System.Collections;
 using System.Collections.Concurrent;
+using System.Diagnostics;
+using Switch = Xamarin.Forms.Switch;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -17,7 +19,7 @@ public class Phone : SynchronizationContext, IPlatformServices, IToast
 {
     readonly BlockingCollection<(SendOrPostCallback callback, object state)> queue = new();
     Thread uiThread;
-    int pendingTimers, tickers, executing;
+    int pendingTimers, tickers, executing, requests;
     DateTime lastBusy = DateTime.UtcNow;
     List<Page> shown = new();
     readonly List<object> numbered = new();
@@ -35,6 +37,14 @@ public class Phone : SynchronizationContext, IPlatformServices, IToast
         DependencyService.Register<ISystemResourcesProvider, SystemResources>();
         DependencyService.RegisterSingleton<IToast>(this);
         MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) => Alerts.Add(alert));
+        // The phone's network activity: the app is not idle while a request of its is out.
+        ActivitySource.AddActivityListener(new ActivityListener
+        {
+            ShouldListenTo = source => source.Name == "System.Net.Http",
+            Sample = (ref ActivityCreationOptions<ActivityContext> options) => ActivitySamplingResult.AllData,
+            ActivityStarted = activity => Interlocked.Increment(ref requests),
+            ActivityStopped = activity => { Interlocked.Decrement(ref requests); lastBusy = DateTime.UtcNow; }
+        });
     }
 
     /// <summary>The app's own storage (Xamarin.Forms keeps its image cache there): a temp folder.</summary>
@@ -100,7 +110,7 @@ public class Phone : SynchronizationContext, IPlatformServices, IToast
 
     public void Run(Action action) => Run(() => { action(); return 0; });
 
-    bool Busy => queue.Count > 0 || executing > 0 || pendingTimers > 0 || tickers > 0;
+    bool Busy => queue.Count > 0 || executing > 0 || pendingTimers > 0 || tickers > 0 || requests > 0;
 
     /// <summary>Waits until the app has had nothing to do for the given time.</summary>
     public void WaitIdle(int quietMs = 400, int timeoutMs = 15000)

@@ -40,6 +40,7 @@ public abstract class Driver : IDisposable
     {
         phone.WaitIdle();
         server.Dispose();
+        Assert.Empty(phone.Errors);
     }
 
     protected static int FreePort()

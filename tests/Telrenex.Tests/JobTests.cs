@@ -213,7 +213,7 @@ public class JobTests : Driver
         foreach (var text in new[] { "Standard", "2030-06-12 19:05:00", "5001", "100200301", "Check-Out" })
             Assert.Contains(text, screen);
         Toggle("switch on");
-        See("switch off");
+        See("Check-In");
         Assert.False(CheckedIn(9002));
         Back();
         Assert.Equal("0", CheckInCount());
