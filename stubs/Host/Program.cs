@@ -17,7 +17,7 @@ new Thread(() =>
         var line = Console.ReadLine();
         if (line == null || line.Trim() == "quit") break;
         if (line.Trim().Length == 0) continue;
-        Console.WriteLine(line);
+        if (Console.IsInputRedirected) Console.WriteLine(line);
         try
         {
             if (phone.Run(() => phone.Alerts.Count) > 0) phone.Run(() => phone.Answer(line.Trim()));
