@@ -154,8 +154,7 @@ public class StubServer : IDisposable
             case "new_checkin":
             case "new_checkout":
                 if (attendee == null) return Fail("Attendee not found");
-                attendee.checkin_status = action == "new_checkin";
-                attendee.date_checked = attendee.checkin_status ? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : "";
+                SetCheckIn(attendee, action == "new_checkin");
                 return Ok(new[] { new { attendee.date_checked, attendee.checkin_status } });
             case "checkin_attendee_list":
                 return Ok(NotCheckedIn(attendees));
@@ -163,11 +162,17 @@ public class StubServer : IDisposable
                 var holder = attendees.FirstOrDefault(a => a.ticket_code == form["ticket_code"]);
                 if (holder == null) return Fail("Invalid ticket code");
                 if (holder.checkin_status) return Fail("This ticket has already been used");
-                holder.checkin_status = true;
-                holder.date_checked = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                SetCheckIn(holder, true);
                 return Ok(NotCheckedIn(attendees), "User checked-In successfully");
         }
         return Fail("Unknown action");
+    }
+
+    /// <summary>Checks the attendee in, stamped with the time now, or out, with no date.</summary>
+    static void SetCheckIn(Attendee attendee, bool checkedIn)
+    {
+        attendee.checkin_status = checkedIn;
+        attendee.date_checked = checkedIn ? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : "";
     }
 
     static object NotCheckedIn(List<Attendee> attendees)

@@ -74,13 +74,20 @@ public abstract class Driver : IDisposable
         get { phone.WaitIdle(); return phone.Run(phone.Render); }
     }
 
-    /// <summary>Waits until the screen shows the text; returns the screen.</summary>
-    protected string See(string text)
+    /// <summary>Renders the screen until it passes the check, for up to 10 s; returns the last one.</summary>
+    string Poll(Func<string, bool> passes)
     {
         var end = DateTime.UtcNow.AddSeconds(10);
         string screen;
-        while (!(screen = phone.Run(phone.Render)).Contains(text) && DateTime.UtcNow < end)
+        while (!passes(screen = phone.Run(phone.Render)) && DateTime.UtcNow < end)
             Thread.Sleep(50);
+        return screen;
+    }
+
+    /// <summary>Waits until the screen shows the text; returns the screen.</summary>
+    protected string See(string text)
+    {
+        var screen = Poll(s => s.Contains(text));
         Assert.Contains(text, screen);
         return screen;
     }
@@ -90,11 +97,9 @@ public abstract class Driver : IDisposable
     protected string Number(string text)
     {
         phone.WaitIdle();
-        var end = DateTime.UtcNow.AddSeconds(10);
-        string line;
-        while ((line = phone.Run(phone.Render).Split(Environment.NewLine).FirstOrDefault(l => l.Contains(text) && Regex.IsMatch(l, @"\[\d+\]"))) == null && DateTime.UtcNow < end)
-            Thread.Sleep(50);
-        Assert.True(line != null, $"no element with '{text}' on screen:\n{phone.Run(phone.Render)}");
+        string line = null;
+        var screen = Poll(s => (line = s.Split(Environment.NewLine).FirstOrDefault(l => l.Contains(text) && Regex.IsMatch(l, @"\[\d+\]"))) != null);
+        Assert.True(line != null, $"no element with '{text}' on screen:\n{screen}");
         var numbers = Regex.Matches(line, @"\[(\d+)\]").Select(m => m.Groups[1].Value).ToList();
         return line.TrimStart().StartsWith("row ") ? numbers.Last() : numbers.First();
     }
@@ -111,14 +116,14 @@ public abstract class Driver : IDisposable
     protected void Toggle(string rowText) => Act("toggle", rowText);
 
     /// <summary>Taps the list row that holds the text.</summary>
-    protected void Select(string rowText, string command = "select")
+    protected void Select(string rowText)
     {
         var lines = Screen.Split(Environment.NewLine);
         var row = lines.Select((l, i) => (l, i)).First(x => x.l.TrimStart().StartsWith("row ") && x.l.Contains(rowText));
         var list = lines.Take(row.i).Last(l => l.Contains("] list"));
         var index = Regex.Match(row.l, @"row (\d+):").Groups[1].Value;
         var number = Regex.Match(list, @"\[(\d+)\]").Groups[1].Value;
-        phone.Run(() => phone.Execute(command == "select" ? $"select {number} {index}" : $"{command} {number}"));
+        phone.Run(() => phone.Execute($"select {number} {index}"));
         phone.WaitIdle();
     }
 
