@@ -66,6 +66,7 @@ public class StubServer : IDisposable
         var bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(reply));
         response.StatusCode = httpStatus;
         response.ContentType = "application/json";
+        response.KeepAlive = false;
         response.OutputStream.Write(bytes);
         response.Close();
     }
