@@ -62,10 +62,9 @@ namespace Telrenex.Views
             // Clearing the search fires entSearch_TextChanged with empty text before the new data
             // arrives, which resets the filter and hides the no-result label.
             entSearch.Text = "";
-            // The offline alert and pop happen only when no offline state is recorded yet.
-            // Constants.isOffline is then set, so a later call made while still offline skips this
-            // block and goes on to the server request.
-            if (!Config.isInternetConnectedCheck() && !Constants.isOffline)
+            // The offline alert shows only when no offline state is recorded yet. The flag is then
+            // set, so a later call made while still offline pops without the alert.
+            if (!Config.isInternetConnectedCheck())
             {
                 if (Constants.isOffline)
                 {
@@ -260,9 +259,9 @@ namespace Telrenex.Views
                             if (await DisplayAlert("Telrenex", "Do you want to check in this user", "Yes", "No"))
                             {
                                 // The scanned text is matched on ticket_code only within the list
-                                // already loaded, so a ticket missing from that list gets the
-                                // error message without any server call.
-                                Models.EventAttendeeList.AttendeeDetail xFound = attendeListData.attendee_details.FirstOrDefault(x => x.ticket_code == result.Text);
+                                // already loaded, so a ticket missing from that list, or a list not
+                                // loaded, gets the error message without any server call.
+                                Models.EventAttendeeList.AttendeeDetail xFound = attendeListData.attendee_details?.FirstOrDefault(x => x.ticket_code == result.Text);
                                 if (xFound != null)
                                 {
                                     ShowLoading();
@@ -422,7 +421,7 @@ namespace Telrenex.Views
         }
         async void updateCheckinStatusOnServer(string eventId, string attendee_id, bool checkedIn, Models.EventAttendeeList.AttendeeDetail xFound)
         {
-            if (!Config.isInternetConnectedCheck() && !Constants.isOffline)
+            if (!Config.isInternetConnectedCheck())
             {
                 if (Constants.isOffline)
                 {
@@ -448,6 +447,8 @@ namespace Telrenex.Views
                     if (result.status_code == 401)
                     {
                         await DisplayAlert("Telrenex", result.message, "OK");
+                        Settings.isLoggedIn = false;
+                        Application.Current.MainPage = new LoginPage();
                         return;
                     }
                     await DisplayAlert("Telrenex", result.message, "OK");
@@ -461,12 +462,15 @@ namespace Telrenex.Views
             {
                 // The local item takes the server's values, so the list and the duplicate-toggle
                 // check in switchStatus_Toggled agree with what was stored.
+                bool wasCheckedIn = xFound.checkin_status;
                 xFound.date_checked = result.data[0].date_checked;
                 xFound.checkin_status = result.data[0].checkin_status;
                 // The count moves by one using the status the server returned, not the one
-                // requested. Example: a count of 12 becomes 13 on a confirmed check-in and 11 on a
-                // confirmed undo.
-                updateCountLable(result.data[0].checkin_status);
+                // requested, and only when that status differs from the one held before. Example:
+                // a count of 12 becomes 13 on a confirmed check-in, 11 on a confirmed undo, and
+                // stays 12 when a ticket already checked in is scanned again.
+                if (wasCheckedIn != xFound.checkin_status)
+                    updateCountLable(result.data[0].checkin_status);
             }
         }
     }

@@ -116,7 +116,7 @@ namespace Telrenex.Views
 
         async void updateCheckinStatusOnServer(bool checkedIn)
         {
-            if (!Config.isInternetConnectedCheck() && !Constants.isOffline)
+            if (!Config.isInternetConnectedCheck())
             {
                 if (Constants.isOffline)
                 {
@@ -124,7 +124,7 @@ namespace Telrenex.Views
                 }
                 else
                 {
-                    // Setting the flag makes the next check skip this branch, so the warning is
+                    // Setting the flag makes the next offline check pop at once, so the warning is
                     // not repeated.
                     Constants.isOffline = true;
                     await DisplayAlert("Telrenex", "No Internet Connection! Please try again", "OK");
@@ -140,11 +140,13 @@ namespace Telrenex.Views
             {
                 if (result != null)
                 {
-                    // A 401 shows the server message but, unlike other failures, keeps this page
-                    // open.
+                    // A 401 shows the server message, clears the login flag and replaces the whole
+                    // navigation stack with the login page.
                     if (result.status_code == 401)
                     {
                         await DisplayAlert("Telrenex", result.message, "OK");
+                        Helper.Settings.isLoggedIn = false;
+                        Application.Current.MainPage = new LoginPage();
                         return;
                     }
                     else

@@ -46,7 +46,7 @@ namespace Telrenex.Views
             // Clearing the search raises TextChanged, which resets ItemsSource to the current list
             // before the new data arrives. The filter never stays on top of refreshed data.
             entSearch.Text = "";
-            if (!Config.isInternetConnectedCheck() && Constants.isOffline == false)
+            if (!Config.isInternetConnectedCheck())
             {
                 if (Constants.isOffline)
                 {

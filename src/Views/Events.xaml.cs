@@ -138,7 +138,7 @@ namespace Telrenex.Views
             }
             else
             {
-                AllEventList = result.data;
+                AllEventList = result.data ?? new List<EventModal.Data>();
                 //Check if event list is null
                 if (AllEventList != null)
                 {

@@ -79,7 +79,7 @@ namespace Telrenex.Views
                 }
                 catch (Exception e)
                 {
-                    DisplayAlert(null, "Unable to connect to server", "OK");
+                    await DisplayAlert(null, "Unable to connect to server", "OK");
                     OnBackButtonPressed();
                 }
 

@@ -198,6 +198,11 @@ public class JobTests : Driver
         Assert.True(CheckedIn(9003));
         Assert.Equal("2", CheckInCount());
         Tap("Scan Ticket");
+        Type("(Ticket code)", "100200302");
+        Act("enter", "entry: 100200302");
+        Answer("Do you want to check in this user", "Yes");
+        Assert.Equal("2", CheckInCount());
+        Tap("Scan Ticket");
         Type("(Ticket code)", "999");
         Act("enter", "entry: 999");
         Answer("Do you want to check in this user", "Yes");
