@@ -61,9 +61,10 @@ namespace Telrenex.Views
         {
             base.OnAppearing();
           
-            // The list is fetched only while nothing is cached, so coming back from the details
-            // page keeps the current list. Only pull-to-refresh reloads it.
-            if (AllEventList.Count == 0)
+            // The list is fetched only while nothing is cached (a reply without a data list leaves
+            // it null), so coming back from the details page keeps the current list. Only
+            // pull-to-refresh reloads it.
+            if (AllEventList == null || AllEventList.Count == 0)
             {
                 ShowLoading();
                 getEventList();
@@ -138,7 +139,7 @@ namespace Telrenex.Views
             }
             else
             {
-                AllEventList = result.data ?? new List<EventModal.Data>();
+                AllEventList = result.data;
                 //Check if event list is null
                 if (AllEventList != null)
                 {
