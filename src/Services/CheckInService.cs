@@ -25,10 +25,10 @@ namespace Telrenex.Services
 
         }
         /// <summary>
-        /// Despite its name, this sends the "checkin" action with a ticket code. The reply is read
-        /// with the same shape as the attendee list.
+        /// Sends the "checkin" action with a ticket code. The reply is read with the same shape as
+        /// the attendee list.
         /// </summary>
-        public static Task<CheckInModal> CheckOutUser(string event_id, string userId,string ticket_code)
+        public static Task<CheckInModal> CheckInUser(string event_id, string userId,string ticket_code)
         {
 
             var postData = new List<KeyValuePair<string, string>>();

@@ -257,23 +257,23 @@ namespace Telrenex.Views.Event
             }
             else
             {
-                var checkOut = await CheckInService.CheckOutUser(eventId, Settings.userId, ticket_code);
+                var checkIn = await CheckInService.CheckInUser(eventId, Settings.userId, ticket_code);
                 HideLoading();
                 // A null response means the server could not be reached; a false status carries a
                 // server message to show.
-                if (checkOut == null || checkOut.status == false)
+                if (checkIn == null || checkIn.status == false)
                 {
-                    if (checkOut != null)
+                    if (checkIn != null)
                     {
-                        if (checkOut.status_code == 401)
+                        if (checkIn.status_code == 401)
                         {
-                            await DisplayAlert("Telrenex", checkOut.message, "OK");
+                            await DisplayAlert("Telrenex", checkIn.message, "OK");
                             Settings.isLoggedIn = false;
                             App.Current.MainPage = new LoginPage();
                         }
                         else
                         {
-                            await DisplayAlert("Telrenex", checkOut.message, "OK");
+                            await DisplayAlert("Telrenex", checkIn.message, "OK");
                         }
                     }
                     else
@@ -286,7 +286,7 @@ namespace Telrenex.Views.Event
                     await DisplayAlert("Telrenex", "User checked-In successfully", "OK");
                     // The check-in response holds the refreshed attendee list, which replaces the
                     // picker items so their state matches the server.
-                    userList = checkOut.data;
+                    userList = checkIn.data;
                     pkrUser.ItemsSource = userList;
                 }
 
